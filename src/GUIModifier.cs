@@ -1,0 +1,36 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Dims the canvas group to 0.3 alpha while any collider not on the Engine layer overlaps this box,
+/// and restores it otherwise; this is rechecked every 0.3 seconds.
+/// </summary>
+public class GUIModifier : MonoBehaviour
+{
+	public CanvasGroup canvasGroup;
+	private BoxCollider2D bc;
+	public List<Collider2D> collidersInRange;
+
+	private void Start ()
+	{
+		bc = GetComponent<BoxCollider2D> ();
+		InvokeRepeating ("StartCheckingForCollision", 0.3f, 0.3f);
+	}
+
+	private void StartCheckingForCollision ()
+	{
+		Vector2 a = new Vector2 (transform.position.x + bc.size.x / 2f, transform.position.y + bc.size.y / 2f);
+		Vector2 b = new Vector2 (transform.position.x - bc.size.x / 2f, transform.position.y - bc.size.y / 2f);
+		Collider2D[] array = Physics2D.OverlapAreaAll (a, b);
+		for (int i = 0; i < array.Length; i++)
+		{
+			string text = LayerMask.LayerToName (array [i].gameObject.layer);
+			if (text != "Engine")
+			{
+				canvasGroup.alpha = 0.3f;
+				return;
+			}
+		}
+		canvasGroup.alpha = 1f;
+	}
+}
