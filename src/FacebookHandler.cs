@@ -237,6 +237,7 @@ public class FacebookHandler : MonoBehaviour {
         {
             //Saving profile picture for present to user
             profilePic = Sprite.Create(result.Texture, new Rect(0, 0, 118, 118), Vector2.zero);
+            amountOfInfoRetrieved += 1;
 
             // Also rechecks the counter, so login can complete on whichever of email or picture
             // arrives last.

@@ -259,6 +259,7 @@ public class Player : Spaceship {
 			if(pickedPickup.myPickupBonus == Pickup.pickupBonus.shard ) { ShardPickup(1);}
 
 			TipsController.current.AddTip(pickedPickup.sugarpediaEntry, true);
+			BuffsMassagesController.current.ShowBuffMassage(pickedPickup.myPickupType);
 			
 			if(pickedPickup.pickSoundEffect.Length>0)
 			{
@@ -384,10 +385,9 @@ public class Player : Spaceship {
 
 		weaponLevel = int.Parse(PlayerPrefs.GetString(SaveLoadController.current.saveWeaponLevelKeyName , "0"));
 
-		// hp reads the key named CurrHp and currentHP reads the key named MaxHp.
-		hp = int.Parse(PlayerPrefs.GetString(SaveLoadController.current.saveCurrHpKeyName , "3"));
+		hp = int.Parse(PlayerPrefs.GetString(SaveLoadController.current.saveMaxHpKeyName , "3"));
 
-		currentHP = int.Parse(PlayerPrefs.GetString(SaveLoadController.current.saveMaxHpKeyName , "3"));
+		currentHP = int.Parse(PlayerPrefs.GetString(SaveLoadController.current.saveCurrHpKeyName , "3"));
 
 		RingSuperPowerCharges = int.Parse(PlayerPrefs.GetString(SaveLoadController.current.saveSuperPowerCharges , "2"));
 		shardsCounter = int.Parse(PlayerPrefs.GetString(SaveLoadController.current.saveShardsCounterKeyName , "0"));

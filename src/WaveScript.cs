@@ -24,7 +24,7 @@ public class WaveScript : MonoBehaviour
                 }
                 continue;
             }
-            else if (LayerMask.LayerToName(this.transform.GetChild(i).gameObject.layer) == "enemy")
+            else if (LayerMask.LayerToName(this.transform.GetChild(i).gameObject.layer) == "Enemy")
                 enemySugars.Add(this.transform.GetChild(i).GetComponent<Enemy>());
         }
     }
