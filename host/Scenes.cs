@@ -270,11 +270,11 @@ public static class Scenes
 		return wave;
 	}
 
-	static GameObject BossGroup(string name, Transform parent, float y)
+	static GameObject BossGroup(string name, Transform parent, float y, string layer)
 	{
 		GameObject g = Obj(name, parent).At(0, y);
 		g.tag = "EnemiesGroup";
-		g.layer = Layer("Boss");
+		g.layer = Layer(layer);
 		Collider<BoxCollider2D>(g, 2, 1);
 		return g;
 	}
@@ -298,7 +298,7 @@ public static class Scenes
 	static GameObject MinibossWave(BossesBounds bounds)
 	{
 		WaveScript wave = Wave("Miniboss Wave", BackgroundMusicController.backgroundMusicMode.BOSS);
-		GameObject group = BossGroup("Miniboss", wave.transform, 3);
+		GameObject group = BossGroup("Miniboss", wave.transform, 3, "Boss");
 		Miniboss boss = group.AddComponent<Miniboss>();
 		boss.bossName = "Sugar Cube King";
 		boss.speed = 1;
@@ -318,7 +318,7 @@ public static class Scenes
 		spawn.GetComponent<Bullet>().spawnOnDeathEnemy.SetActive(false);
 
 		WaveScript wave = Wave("MegaBoss Wave", BackgroundMusicController.backgroundMusicMode.BOSS);
-		GameObject group = BossGroup("MegaBoss", wave.transform, 3);
+		GameObject group = BossGroup("MegaBoss", wave.transform, 3, "Default");
 		MegaBoss boss = group.AddComponent<MegaBoss>();
 		boss.bossName = "Mega Sugar";
 		boss.speed = 1;
@@ -401,7 +401,6 @@ public static class Scenes
 		gui.scoreGUITexts = new List<Text> { Label("Score", hud, "0") };
 		gui.multicrushPanel = Panel("Multicrush", hud);
 		gui.multicrushPanel.AddComponent<Animator>();
-		gui.multicrushPanel.AddComponent<BonusMassagesGUI>();
 		gui.multicrushText = Label("Multicrush Text", gui.multicrushPanel.transform);
 		GameObject ring = Panel("Weapon Ring", hud, true);
 		ring.AddComponent<Animator>();
@@ -628,6 +627,10 @@ public static class Scenes
 		GameObject href = Obj("Href Text");
 		href.AddComponent<TextPic>().text = "Read the <a href=sugarpedia>sugarpedia</a>";
 		href.AddComponent<testHref>();
+
+		GameObject bonus = Obj("Bonus Message", null, false);
+		bonus.AddComponent<Animator>();
+		bonus.AddComponent<BonusMassagesGUI>();
 
 		test logger = Obj("Position Logger").AddComponent<test>();
 		Btn("Log Position", null, () => logger.onClick(GameObject.Find("Player")));

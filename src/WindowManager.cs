@@ -28,6 +28,11 @@ public class WindowManager : MonoBehaviour
         WindowEvents += HandleWindowEvent;
     }
 
+    void OnDestroy()
+    {
+        WindowEvents -= HandleWindowEvent;
+    }
+
     void HandleWindowEvent(String key)
     {
 

@@ -14,13 +14,18 @@ static class Play
 {
 	public static StringWriter Log;
 
-	public static void Start(string facebookAccount = null, string playFabTitle = null)
+	/// <summary>A fresh start of the game; a saved level (with a save date) makes a saved game to continue.</summary>
+	public static void Start(string facebookAccount = null, string savedLevel = null)
 	{
 		Environment.SetEnvironmentVariable("PLAYERPREFS", Path.Combine(Path.GetTempPath(), "game-tests-playerprefs.txt"));
 		Environment.SetEnvironmentVariable("FACEBOOK_ACCOUNT", facebookAccount);
-		Environment.SetEnvironmentVariable("PLAYFAB_TITLE", playFabTitle);
 		Engine.Reset();
 		PlayerPrefs.DeleteAll();
+		if(savedLevel != null)
+		{
+			PlayerPrefs.SetString("level", savedLevel);
+			PlayerPrefs.SetString("savedAt", "2026-12-01 10:00");
+		}
 		FB.Reset();
 		PlayFab.Internal.Title.Reset();
 		PlayFabDataStore.isLoggedInToPlayFab = false;
@@ -47,8 +52,42 @@ static class Play
 		return Log.ToString().Substring(from);
 	}
 
+	/// <summary>The component on the object of that name, an active one first.</summary>
 	public static T Find<T>(string name) where T : Component =>
-		Resources.FindObjectsOfTypeAll(typeof(T)).Cast<T>().First(c => c.name == name);
+		Resources.FindObjectsOfTypeAll(typeof(T)).Cast<T>().Where(c => c.name == name).OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1).First();
+
+	public static bool Shown(string name) => GameObject.Find(name) != null;
+
+	public static int Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex;
+
+	public static Enemy[] Enemies() =>
+		Resources.FindObjectsOfTypeAll(typeof(Enemy)).Cast<Enemy>().Where(e => e.gameObject.activeInHierarchy).ToArray();
+
+	/// <summary>Kills every living enemy of the current wave, as enough damage does.</summary>
+	public static void KillWave()
+	{
+		foreach(Enemy e in Enemies()) e.GetHit(100);
+		Do("wait 0.05");
+	}
+
+	/// <summary>Takes an instance of the prefab from the pool and sets it at a place, as the game does.</summary>
+	public static GameObject Spawn(GameObject prefab, float x, float y)
+	{
+		GameObject g = ObjectPool.current.GetObject(prefab);
+		g.transform.position = new Vector3(x, y, 0);
+		g.SetActive(true);
+		return g;
+	}
+
+	public static GameObject Pickup(string name) =>
+		PickupsManager.current.pickups.SelectMany(p => p.pickup).Concat(PickupsManager.current.shardsPrefabs).First(g => g != null && g.name == name);
+
+	public static int Count(string name) =>
+		Resources.FindObjectsOfTypeAll(typeof(GameObject)).Cast<GameObject>().Count(g => g.activeInHierarchy && g.name == name);
+
+	public static string Pref(string key) => PlayerPrefs.GetString(key, "-");
+
+	public static SaveLoadController Saves => SaveLoadController.current;
 
 	/// <summary>From the menu through New Game and the map walk into level 1.</summary>
 	public static void NewGame()
