@@ -386,6 +386,7 @@ public static class Scenes
 		player.sugarmanDieSound = Clip("sugarman dies");
 
 		BossesBounds bounds = Obj("Bosses Bounds").At(0, 2.5f).AddComponent<BossesBounds>();
+		bounds.gameObject.layer = Layer("Engine");
 		bounds.bc = Collider<BoxCollider2D>(bounds.gameObject, 8, 3);
 
 		Emitter emitter = Obj("Emitter").AddComponent<Emitter>();
@@ -544,6 +545,7 @@ public static class Scenes
 		}
 
 		GameObject area = Obj("Destroy Area");
+		area.layer = Layer("Engine");
 		Collider<BoxCollider2D>(area, 12, 12);
 		area.AddComponent<DestroyArea>();
 

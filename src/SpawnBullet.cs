@@ -8,9 +8,26 @@ public class SpawnBullet : MonoBehaviour
 {
 	private Transform targetPos;
 
+	// A pooled bullet flies again after its enemy was released, so it keeps an unused copy to
+	// bring the next one.
+	private GameObject enemyTemplate;
+
+	void Awake()
+	{
+		enemyTemplate = Instantiate(GetComponent<Bullet>().spawnOnDeathEnemy);
+		enemyTemplate.transform.SetParent(transform, false);
+	}
+
 	public void SetupSpawnBullet(Transform target)
 	{
 		targetPos = target;
+
+		Bullet bullet = GetComponent<Bullet>();
+		if(bullet.spawnOnDeathEnemy.transform.parent != transform)
+		{
+			bullet.spawnOnDeathEnemy = Instantiate(enemyTemplate);
+			bullet.spawnOnDeathEnemy.transform.SetParent(transform, false);
+		}
 	}
 
 	void Update()
