@@ -28,8 +28,21 @@ public static class Program
 		Engine.Step();
 	}
 
-	/// <summary>Runs one command; false once the game should end.</summary>
+	/// <summary>Runs one command; false once the game should end. A failing command prints why, as the engine logs a failing handler.</summary>
 	public static bool Execute(string line)
+	{
+		try
+		{
+			return Run(line);
+		}
+		catch(Exception e)
+		{
+			Console.WriteLine("Error: " + e.GetType().Name + ": " + e.Message);
+			return !Engine.QuitRequested;
+		}
+	}
+
+	static bool Run(string line)
 	{
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		string rest = string.Join(" ", words.Skip(1));

@@ -270,13 +270,18 @@ public static class Scenes
 		return wave;
 	}
 
-	static GameObject BossGroup(string name, Transform parent, float y, string layer)
+	static T BossGroup<T>(string name, Transform parent, string layer, string bossName, int point) where T : Boss
 	{
-		GameObject g = Obj(name, parent).At(0, y);
+		GameObject g = Obj(name, parent).At(0, 3);
 		g.tag = "EnemiesGroup";
 		g.layer = Layer(layer);
 		Collider<BoxCollider2D>(g, 2, 1);
-		return g;
+		T boss = g.AddComponent<T>();
+		boss.bossName = bossName;
+		boss.speed = 1;
+		boss.point = point;
+		boss.explosion = explosion;
+		return boss;
 	}
 
 	static GameObject FirstWave()
@@ -298,15 +303,11 @@ public static class Scenes
 	static GameObject MinibossWave(BossesBounds bounds)
 	{
 		WaveScript wave = Wave("Miniboss Wave", BackgroundMusicController.backgroundMusicMode.BOSS);
-		GameObject group = BossGroup("Miniboss", wave.transform, 3, "Boss");
-		Miniboss boss = group.AddComponent<Miniboss>();
-		boss.bossName = "Sugar Cube King";
-		boss.speed = 1;
-		boss.point = 1000;
-		boss.explosion = explosion;
+		Miniboss boss = BossGroup<Miniboss>("Miniboss", wave.transform, "Boss", "Sugar Cube King", 1000);
 		boss.myBossBounds = bounds;
-		MakeEnemy("Left Cube", group.transform, -0.6f, 0, Enemy.enemyType.MinibossSugarCubeComponent, false);
-		MakeEnemy("Right Cube", group.transform, 0.6f, 0, Enemy.enemyType.MinibossSugarCubeComponent, false);
+		Transform group = boss.transform;
+		MakeEnemy("Left Cube", group, -0.6f, 0, Enemy.enemyType.MinibossSugarCubeComponent, false);
+		MakeEnemy("Right Cube", group, 0.6f, 0, Enemy.enemyType.MinibossSugarCubeComponent, false);
 		return wave.gameObject;
 	}
 
@@ -318,19 +319,15 @@ public static class Scenes
 		spawn.GetComponent<Bullet>().spawnOnDeathEnemy.SetActive(false);
 
 		WaveScript wave = Wave("MegaBoss Wave", BackgroundMusicController.backgroundMusicMode.BOSS);
-		GameObject group = BossGroup("MegaBoss", wave.transform, 3, "Default");
-		MegaBoss boss = group.AddComponent<MegaBoss>();
-		boss.bossName = "Mega Sugar";
-		boss.speed = 1;
-		boss.point = 5000;
-		boss.explosion = explosion;
+		MegaBoss boss = BossGroup<MegaBoss>("MegaBoss", wave.transform, "Default", "Mega Sugar", 5000);
 		boss.myBossBounds = bounds;
+		Transform group = boss.transform;
 		boss.loadingTimeMax = 3;
 		boss.delayBetweenShots = 0.3f;
 		boss.bullets = new List<GameObject> { spawn };
-		boss.animator = group.AddComponent<Animator>();
-		Enemy left = MakeEnemy("Left Jaw", group.transform, -0.8f, 0, Enemy.enemyType.Megaboss, false);
-		Enemy right = MakeEnemy("Right Jaw", group.transform, 0.8f, 0, Enemy.enemyType.Megaboss, false);
+		boss.animator = boss.gameObject.AddComponent<Animator>();
+		Enemy left = MakeEnemy("Left Jaw", group, -0.8f, 0, Enemy.enemyType.Megaboss, false);
+		Enemy right = MakeEnemy("Right Jaw", group, 0.8f, 0, Enemy.enemyType.Megaboss, false);
 		boss.shotPositions = new List<Transform> { left.shotPositions[0], right.shotPositions[0], Gun(left.transform, "Spout") };
 		return wave.gameObject;
 	}
