@@ -80,7 +80,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out string v) && v.StartsWith("s:") ? v.Substring(2) : defaultValue;
         public static void DeleteAll() { values = new Dictionary<string, string>(); Save(); }
-        internal static void Reload() => values = null;
     }
 
     public static class Resources
@@ -174,8 +173,7 @@ namespace UnityEngine
     /// <summary>No network here: the download is done at once and its texture is blank.</summary>
     public class WWW
     {
-        public string url { get; }
         public Texture2D texture { get; }
-        public WWW(string url) { this.url = url; texture = new Texture2D(50, 50) { name = url }; }
+        public WWW(string url) { texture = new Texture2D(50, 50) { name = url }; }
     }
 }
