@@ -89,7 +89,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { Check(); return (T)(object)components.FirstOrDefault(c => c is T); }
-        public Component GetComponent(Type type) { Check(); return components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>()
         {
@@ -152,7 +151,6 @@ namespace UnityEngine
                 if (awoken && owner.InHierarchy && live != value) Engine.SetLive(this, value);
             }
         }
-        public bool isActiveAndEnabled => owner.InHierarchy && isEnabled;
     }
 
     public class Coroutine

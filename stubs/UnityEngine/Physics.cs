@@ -8,14 +8,13 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
-        public Vector2 offset;
         internal virtual Vector2 Size => Vector2.zero;
         public Bounds bounds
         {
             get
             {
                 Vector3 s = transform.localScale;
-                return new Bounds(transform.position + (Vector3)offset, new Vector3(Size.x * Mathf.Abs(s.x), Size.y * Mathf.Abs(s.y), 0));
+                return new Bounds(transform.position, new Vector3(Size.x * Mathf.Abs(s.x), Size.y * Mathf.Abs(s.y), 0));
             }
         }
     }
@@ -42,8 +41,7 @@ namespace UnityEngine
     {
         public Vector2 velocity;
         public bool isKinematic;
-        public float mass = 1;
-        public void AddRelativeForce(Vector2 force) => velocity += (Vector2)(transform.rotation * force) * (Time.fixedDeltaTime / mass);
+        public void AddRelativeForce(Vector2 force) => velocity += (Vector2)(transform.rotation * force) * Time.fixedDeltaTime;
     }
 
     public struct RaycastHit2D
