@@ -352,8 +352,6 @@ public static class Scenes
 	static PickupsManager.Pickup Drop(string name, params Pickup[] pickups) =>
 		new PickupsManager.Pickup { name = name, pickup = pickups.Select(p => p == null ? null : p.gameObject).ToArray() };
 
-	static GameObject Panel(string name, Transform parent, bool active = false) => Obj(name, parent, active);
-
 	static void BuildLevel(int levelIndex)
 	{
 		Basics();
@@ -393,14 +391,14 @@ public static class Scenes
 		// The HUD and panels.
 		Transform canvas = Obj("Canvas").transform;
 		GuiManager gui = Obj("GuiManager").AddComponent<GuiManager>();
-		gui.mainGUI = Panel("HUD", canvas, true);
+		gui.mainGUI = Obj("HUD", canvas);
 		gui.mainGUI.AddComponent<CanvasGroup>();
 		Transform hud = gui.mainGUI.transform;
 		gui.scoreGUITexts = new List<Text> { Label("Score", hud, "0") };
-		gui.multicrushPanel = Panel("Multicrush", hud);
+		gui.multicrushPanel = Obj("Multicrush", hud, false);
 		gui.multicrushPanel.AddComponent<Animator>();
 		gui.multicrushText = Label("Multicrush Text", gui.multicrushPanel.transform);
-		GameObject ring = Panel("Weapon Ring", hud, true);
+		GameObject ring = Obj("Weapon Ring", hud);
 		ring.AddComponent<Animator>();
 		gui.weaponLevelText = Label("Weapon Level", ring.transform, "1");
 		gui.weaponRingImage = ring.AddComponent<Image>();
@@ -412,13 +410,13 @@ public static class Scenes
 		gui.ringSuperPowerButton = Btn("Ring Super Power", hud, null);
 		gui.ringSuperPowerButton.tag = "DontMoveOnClick";
 		gui.ringSuperPowerText = gui.ringSuperPowerButton.GetComponentInChildren<Text>();
-		GameObject waveTimer = Panel("Wave Timer", hud);
+		GameObject waveTimer = Obj("Wave Timer", hud, false);
 		gui.nextWaveText = Label("Next Wave", waveTimer.transform);
 		gui.waitBetweenWavesTimer = Label("Wave Countdown", waveTimer.transform);
-		gui.pauseMenu = Panel("Pause Menu", canvas);
-		gui.gameOverPanel = Panel("Game Over Panel", canvas);
+		gui.pauseMenu = Obj("Pause Menu", canvas, false);
+		gui.gameOverPanel = Obj("Game Over Panel", canvas, false);
 		Label("Game Over", gui.gameOverPanel.transform, "Game Over");
-		gui.victoryPanel = Panel("Victory Panel", canvas);
+		gui.victoryPanel = Obj("Victory Panel", canvas, false);
 		gui.victoryHeader = Label("Victory Header", gui.victoryPanel.transform);
 
 		Manager manager = Obj("Manager").AddComponent<Manager>();
@@ -446,10 +444,10 @@ public static class Scenes
 		Btn("Mail", gui.victoryPanel.transform, manager.MailZensaTia);
 		if(last)
 		{
-			manager.endOfAlphaMassage = Panel("End Of Alpha", canvas);
+			manager.endOfAlphaMassage = Obj("End Of Alpha", canvas, false);
 			Label("End Of Alpha Text", manager.endOfAlphaMassage.transform, "Thank you for playing the alpha!");
 			Btn("End of review", manager.endOfAlphaMassage.transform, manager.endOfAlphaMassage.AddComponent<EndOfReview>().BackToMenu);
-			Panel("Alpha Test Message", gui.victoryPanel.transform, true).AddComponent<AlphaTestMassage>();
+			Obj("Alpha Test Message", gui.victoryPanel.transform).AddComponent<AlphaTestMassage>();
 		}
 
 		GameObject music = Obj("Background Music");
@@ -529,13 +527,13 @@ public static class Scenes
 		foreach(TipsController.SugarpediaEntry entry in Enum.GetValues(typeof(TipsController.SugarpediaEntry)))
 		{
 			if(entry == TipsController.SugarpediaEntry.None) continue;
-			GameObject tip = Panel(entry + " Tip", canvas);
+			GameObject tip = Obj(entry + " Tip", canvas, false);
 			Label(entry + " Tip Text", tip.transform, "Sugarpedia: you found " + entry + "!");
 			Btn("Close " + entry + " Tip", tip.transform, () => tip.SetActive(false));
 			tips.tips.Add(new TipsController.Tip { entry = entry, tip = tip });
 			Pickup.pickupType food;
 			if(!Enum.TryParse(entry.ToString(), out food)) continue;
-			GameObject message = Panel(food + " Message", canvas);
+			GameObject message = Obj(food + " Message", canvas, false);
 			Label(food + " Message Text", message.transform, food + " gives you strength!");
 			Btn("Close " + food + " Message", message.transform, () => buffs.TurnBuffMassageOff(message));
 			buffs.buffMassages.Add(new BuffsMassagesController.BuffMassage { type = food, massages = new[] { message }, allowMassages = true });
