@@ -125,7 +125,7 @@ public static class Scenes
 		Btn("Test Level", ui, menu.OnClickTestLevel);
 		Btn("Sugar Crush", ui, menu.OnClickSugarCrush);
 		Btn("Quit", ui, menu.OnClickQuit);
-		menu.sugarCrushPanel = Obj("Sugar Crush Panel", ui, false);
+		menu.sugarCrushPanel = Obj("Sugar Crush Panel", ui);
 		Btn("Ixdedor Logo", menu.sugarCrushPanel.transform, menu.OnClickIxdedorLogo);
 		Btn("ZensaTia Logo", menu.sugarCrushPanel.transform, menu.OnClickZensaTiaLogo);
 		Btn("Close", menu.sugarCrushPanel.transform, () => menu.sugarCrushPanel.SetActive(false));
@@ -139,8 +139,9 @@ public static class Scenes
 		menu.notificationsPanel.login_errorNotification = Obj("Login Error Notification", notifications.transform, false);
 		Label("Login Error Message", menu.notificationsPanel.login_errorNotification.transform, "Could not log in, please try again");
 
-		foreach(Button b in ui.GetComponentsInChildren<Button>().Concat(menu.sugarCrushPanel.GetComponentsInChildren<Button>()))
+		foreach(Button b in ui.GetComponentsInChildren<Button>())
 			b.onClick.AddListener(menu.ButtonClickSound);
+		menu.sugarCrushPanel.SetActive(false);
 	}
 
 	// ---------------------------------------------------------------- map and store
@@ -397,6 +398,7 @@ public static class Scenes
 		gui.scoreGUITexts = new List<Text> { Label("Score", hud, "0") };
 		gui.multicrushPanel = Obj("Multicrush", hud, false);
 		gui.multicrushPanel.AddComponent<Animator>();
+		gui.multicrushPanel.AddComponent<BonusMassagesGUI>();
 		gui.multicrushText = Label("Multicrush Text", gui.multicrushPanel.transform);
 		GameObject ring = Obj("Weapon Ring", hud);
 		ring.AddComponent<Animator>();
@@ -470,8 +472,8 @@ public static class Scenes
 		weapons.weapons = new[]
 		{
 			Weapon(WeaponsDB.weaponTypes.Minigun, Player.stats.Agility, 0.2f, one, two, three, three),
-			Weapon(WeaponsDB.weaponTypes.Laser, Player.stats.Strength, 0.5f, new[] { laser }, new[] { laser, laser }, new[] { laser, laser, laser }),
-			Weapon(WeaponsDB.weaponTypes.Cannon, Player.stats.Stamina, 0.6f, new[] { cannonBall }, new[] { cannonBall, cannonBall }),
+			Weapon(WeaponsDB.weaponTypes.Laser, Player.stats.Strength, 0.5f, new[] { laser }, new[] { laser, laser }, new[] { laser, laser, laser }, new[] { laser, laser, laser }),
+			Weapon(WeaponsDB.weaponTypes.Cannon, Player.stats.Stamina, 0.6f, new[] { cannonBall }, new[] { cannonBall, cannonBall }, new[] { cannonBall, cannonBall }, new[] { cannonBall, cannonBall }),
 			Weapon(WeaponsDB.weaponTypes.EnemyWeaponChocolateCannon, Player.stats.Strength, 2, new[] { enemyBullet }),
 			Weapon(WeaponsDB.weaponTypes.SoftDrinkLaser, Player.stats.Strength, 2, new[] { enemyBullet }),
 			Weapon(WeaponsDB.weaponTypes.EnemyWeaponCupcakeShotgun, Player.stats.Strength, 2.5f, new[] { enemyBullet }),
@@ -624,10 +626,6 @@ public static class Scenes
 		GameObject href = Obj("Href Text");
 		href.AddComponent<TextPic>().text = "Read the <a href=sugarpedia>sugarpedia</a>";
 		href.AddComponent<testHref>();
-
-		GameObject bonus = Obj("Bonus Message", null, false);
-		bonus.AddComponent<Animator>();
-		bonus.AddComponent<BonusMassagesGUI>();
 
 		test logger = Obj("Position Logger").AddComponent<test>();
 		Btn("Log Position", null, () => logger.onClick(GameObject.Find("Player")));

@@ -28,7 +28,7 @@ public class PathFollowerPlus : MonoBehaviour
 			transform.position = Vector3.MoveTowards(transform.position, path.linePoints[currPosition], 
 				(speed / 10) * Time.deltaTime);
 		
-		} else 
+		} else if(currPosition < path.linePoints.Count - 1)
 		{
 			currPosition ++;
 			Debug.Log("currPosition = " + currPosition);

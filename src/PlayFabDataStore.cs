@@ -90,6 +90,7 @@ public class PlayFabDataStore : MonoBehaviour
             result => {
                 // For new accounts, work is queued in order: save the email first, then the
                 // starting stats. LoginRegPanel receives it and decides when it runs.
+                delegatesToRunOnLogin = null;
                 if (result.NewlyCreated)
                 {
                     delegatesToRunOnLogin += () => CompleteDataInNewFacebookAccount();
@@ -129,6 +130,7 @@ public class PlayFabDataStore : MonoBehaviour
             Debug.Log("device id");
 
             // Device logins queue only the starting stats. No email is available on this path.
+            delegatesToRunOnLogin = null;
             if (result.NewlyCreated)
             {
                 delegatesToRunOnLogin += () => CompleteInfoInNewAccount();

@@ -83,6 +83,7 @@ public class MenuTests
 		Assert.Contains("OpenURL: http://www.candy-brand.example/", Play.Log.ToString());
 		Assert.Contains("OpenURL: https://play.google.com/store/search?q=zensatia&hl=en", Play.Log.ToString());
 		Assert.Equal("click", Play.Find<AudioSource>("One shot audio").clip.name);
+		Assert.Equal(3, Play.Count("One shot audio"));
 
 		Play.Do("click Test Level", "wait 0.1");
 		Assert.Equal(Scenes.TestLevel, Play.Scene);

@@ -68,6 +68,8 @@ public class OnlineTests
 
 		PlayFabDataStore.current.LoginPlayFabUsingDeviceID("android-avi");
 		Assert.Equal("PF000001", PlayFabDataStore.PlayFabId);
+		Assert.Equal(new Dictionary<string, int> { ["HighestLevel"] = 2, ["HighScore"] = 4200 }, Account("PF000001").Statistics);
+		Assert.False(Account("PF000001").Data.ContainsKey("email"));
 		PlayFabDataStore.current.LinkFacebookToPlayFabAccount();
 		Assert.Contains("Facebook profile already linked to another Accout", Play.Log.ToString());
 		Assert.False(Play.Shown("Login Error Panel"));

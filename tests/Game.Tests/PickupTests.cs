@@ -40,6 +40,15 @@ public class PickupTests
 		Assert.Equal(y, falling.transform.position.y);
 		Play.Do("click Resume", "wait 0.05");
 		Assert.Equal(-1f, falling.velocity.y, 3);
+
+		Player.current.Stats[Player.stats.Strength] = 3;
+		PickUp("Laser Pickup");
+		PickUp("Laser Pickup");
+		PickUp("Cannon Pickup");
+		Play.Do("click Close Cannon Tip");
+		Assert.Equal((WeaponsDB.weaponTypes.Cannon, 3), (Player.current.weapon.weaponType, Player.current.weaponLevel));
+		Play.Do("touch 640 198", "wait 0.2");
+		Assert.Equal(2, Play.Count("Cannon Ball(Clone)"));
 	}
 
 	[Fact]

@@ -109,10 +109,16 @@ public class WorldTests
 	public void J25_Messages()
 	{
 		Play.Start();
+		Play.NewGame();
+		Animator bonus = GuiManager.current.multicrushPanel.GetComponent<Animator>();
+		foreach(Enemy e in Play.Enemies()) e.GetHit(100);
+		bonus.SetBool("Pickup", false);
+		Play.Do("wait 0.05");
+		Assert.True(Play.Shown("Multicrush"));
+		Assert.True(bonus.GetBool("Pickup"));
+
+		Play.Start();
 		Play.Do("click Test Level", "wait 0.1");
-		GameObject bonus = Play.Find<BonusMassagesGUI>("Bonus Message").gameObject;
-		bonus.SetActive(true);
-		Assert.True(bonus.GetComponent<Animator>().GetBool("Pickup"));
 
 		Vector3 at = Player.current.transform.position;
 		Play.Spawn(Play.Pickup("Meat Pickup"), at.x, at.y);
@@ -195,6 +201,10 @@ public class WorldTests
 		Play.Do("wait 1");
 		Assert.InRange(GameObject.Find("Path Follower").transform.position.x, -3.2f, -2.8f);
 		Assert.True(GameObject.Find("Waypoint Test").transform.position.x > 3);
+		GameObject.Find("Path Follower").GetComponent<PathFollowerPlus>().speed = 1000;
+		Play.Do("wait 0.5");
+		Assert.Equal(3, GameObject.Find("Path Follower").GetComponent<PathFollowerPlus>().currPosition);
+		Assert.DoesNotContain("ArgumentOutOfRange", Play.Log.ToString());
 
 		Play.Do("click Href Text", "click Log Position");
 		Assert.Contains("Click on the sugarpedia", Play.Log.ToString());
