@@ -199,11 +199,12 @@ public class WorldTests
 		Assert.Equal(("-5,-3", "0,0", "4.5,2.5"), (WaypointsManager.waypoints[0, 0].name, WaypointsManager.waypoints[10, 6].name, WaypointsManager.waypoints[19, 11].name));
 
 		Play.Do("wait 1");
-		Assert.InRange(GameObject.Find("Path Follower").transform.position.x, -3.2f, -2.8f);
+		PathFollowerPlus follower = Play.Find<PathFollowerPlus>("Path Follower");
+		Assert.InRange(follower.transform.position.x, -3.2f, -2.8f);
 		Assert.True(GameObject.Find("Waypoint Test").transform.position.x > 3);
-		GameObject.Find("Path Follower").GetComponent<PathFollowerPlus>().speed = 1000;
+		follower.speed = 1000;
 		Play.Do("wait 0.5");
-		Assert.Equal(3, GameObject.Find("Path Follower").GetComponent<PathFollowerPlus>().currPosition);
+		Assert.Equal(3, follower.currPosition);
 		Assert.DoesNotContain("ArgumentOutOfRange", Play.Log.ToString());
 
 		Play.Do("click Href Text", "click Log Position");
