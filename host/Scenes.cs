@@ -598,17 +598,18 @@ public static class Scenes
 		Toggle over = Obj("Pointer Over Button").AddComponent<Toggle>();
 		over.onValueChanged.AddListener(pointer.PointerIsoverButton);
 
-		Obj("Reporter").AddComponent<ReporterPointer>();
 		GameObject reporterToggle = Obj("Reporter Toggle");
 		reporterToggle.AddComponent<Toggle>();
 		ReporterToggle reporter = reporterToggle.AddComponent<ReporterToggle>();
 		reporterToggle.GetComponent<Toggle>().onValueChanged.AddListener(on => reporter.ToggleReporter());
+		Obj("Reporter").AddComponent<ReporterPointer>();
 
 		Obj("Shield", GameObject.Find("Player").transform).AddComponent<FixedRotation>();
 
 		GameObject crate = Prefab("Crate", true);
 		Transform props = Obj("Props").transform;
 		Obj("Crate Spot", props).At(2, 0).AddComponent<PrefabInstance>().prefab = crate;
+		Prefab("Crate Stack").AddComponent<PrefabInstance>().prefab = crate;
 		Obj("Prefab Broadcaster").AddComponent<PrefabInstanceBroadcaster>();
 
 		Transform grid = Obj("Waypoints").transform;

@@ -51,15 +51,22 @@ public class Bullet : MonoBehaviour
 		{
 			trailRenderer.Clear();
 		}
-		if(spawnOnDeath && spawnOnDeathEnemy != null)
-		{
-			// Unparented first so the spawned enemy stays active once the bullet goes inactive.
-			spawnOnDeathEnemy.transform.SetParent(null);
-			spawnOnDeathEnemy.SetActive(true);
-		}
 		// Pending timers are cancelled so a reused bullet does not die early.
 		CancelInvoke("StopEmitting");
 		CancelInvoke("Die");
+	}
+
+	/// <summary>
+	/// The pool calls this before it deactivates the bullet, since the hierarchy can't change during
+	/// the deactivation: the spawned enemy is unparented first so it stays active.
+	/// </summary>
+	public void ReleaseSpawnOnDeathEnemy()
+	{
+		if(spawnOnDeath && spawnOnDeathEnemy != null && gameObject.activeInHierarchy)
+		{
+			spawnOnDeathEnemy.transform.SetParent(null);
+			spawnOnDeathEnemy.SetActive(true);
+		}
 	}
 
 	public void ApplyAOEDamage()

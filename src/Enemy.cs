@@ -85,6 +85,14 @@ public class Enemy : Spaceship
         weaponDelayModMax = enemyProperties.attackDelay;
         isHomingShot = enemyProperties.isHomingShot;
 
+        // A pooled enemy comes back alive, out of any hug charge that its death cut short.
+        isDead = false;
+        if (movementType == MovementType.HUG)
+        {
+            movementType = MovementType.NORMAL;
+            enemyMovement.enabled = true;
+        }
+
         // The cooldown is only seeded for attackers; RandomizeShotDelay reads weapon, which stays
         // unset when canAttack is false.
         if (canAttack)

@@ -151,6 +151,7 @@ public class FacebookHandler : MonoBehaviour {
             {
                 Debug.Log("Permission " + requiredPerm + " is not granted");
                 FB.LogOut();
+                return;
             }
         }
 
@@ -194,6 +195,7 @@ public class FacebookHandler : MonoBehaviour {
                 // Name and ID count as two items toward requiaredAmoundOfInfoToLogin; email adds
                 // one.
                 amountOfInfoRetrieved += 2;
+                CheckRequiredRetrievedInfo();
             }
             else
             {
@@ -239,8 +241,8 @@ public class FacebookHandler : MonoBehaviour {
             profilePic = Sprite.Create(result.Texture, new Rect(0, 0, 118, 118), Vector2.zero);
             amountOfInfoRetrieved += 1;
 
-            // Also rechecks the counter, so login can complete on whichever of email or picture
-            // arrives last.
+            // Also rechecks the counter, so login can complete on whichever of name, email or
+            // picture arrives last.
             CheckRequiredRetrievedInfo();
         }
     }
@@ -293,8 +295,8 @@ public class FacebookHandler : MonoBehaviour {
         WWW pictureFromInternet = new WWW(idAndUrl[1]);
         yield return pictureFromInternet;
         Sprite pic = Sprite.Create(pictureFromInternet.texture, new Rect(0, 0, 50, 50), Vector2.zero);
-        // Add throws if the ID is already present.
-        facebookFriendsProfilePictures.Add(idAndUrl[0], pic);
+        // A later download for the same ID replaces the earlier picture.
+        facebookFriendsProfilePictures[idAndUrl[0]] = pic;
     }
 
     void CheckRequiredRetrievedInfo()

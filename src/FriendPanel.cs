@@ -43,6 +43,7 @@ public class FriendPanel : MonoBehaviour {
     {
         // The friend's picture must already be downloaded, or the dictionary lookup throws.
         profilePic.sprite = FacebookHandler.current.facebookFriendsProfilePictures[friendsDisplayedInThisPanel[currFriendIndexDisplaying].facebookID];
+        friendsName.text = friendsDisplayedInThisPanel[currFriendIndexDisplaying].name;
         highScore.text = friendsDisplayedInThisPanel[currFriendIndexDisplaying].highestScore.ToString();
 
         // Moves to the next friend after showing one and wraps to the start, e.g. with 3 friends:

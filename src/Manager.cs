@@ -72,6 +72,10 @@ public class Manager : MonoBehaviour
 
 	void Start()
 	{
+		// The main menu is loading instead, so there is nothing to set up.
+		if(SaveLoadController.current == null)
+			return;
+
 		InitializeScore();
 		// Runs after InitializeScore, so the save taken at level start holds the restored or reset
 		// score.

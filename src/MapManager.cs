@@ -57,6 +57,10 @@ public class MapManager : MonoBehaviour
 
 	void Start () 
 	{
+		// The main menu is loading instead, so there is nothing to set up.
+		if(SaveLoadController.current == null)
+			return;
+
 		//Actually only the current level
 		toLevel = PlayerPrefs.GetInt(SaveLoadController.current.toLevelKeyName, 1);
 
@@ -94,7 +98,9 @@ public class MapManager : MonoBehaviour
 		}
 
 		ixdedor.transform.position = waypoints[0].position;		
-		moveIxdedor = true;
+		// A single waypoint is already the end of the walk.
+		moveIxdedor = waypoints.Count > 1;
+		if(!moveIxdedor) ReadyForNextLevel();
 	}
 	
 	private bool moveIxdedor;

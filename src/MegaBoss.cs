@@ -84,7 +84,7 @@ public class MegaBoss : Boss
 
 		//The number of shots decides at random from 1 and the size of the
 		//shot positions list
-		int shotsToMake = Random.Range(1, shotPositions.Count);
+		int shotsToMake = Random.Range(1, shotPositions.Count + 1);
 		Debug.Log("Starting a shooting session with: " + shotsToMake);
 
 		//Saves for a moment the settings of shooting

@@ -39,6 +39,8 @@ public class ObjectPool : MonoBehaviour
 
 	public void PoolObject(GameObject obj)
 	{
+		Bullet bullet = obj.GetComponent<Bullet>();
+		if(bullet != null) bullet.ReleaseSpawnOnDeathEnemy();
 		obj.SetActive(false);
 	}
 }

@@ -217,7 +217,8 @@ public class PlayFabDataStore : MonoBehaviour
     public void GetFriendsList()
     {
         Debug.Log("Getting friends list from PlayFab");
-        // This stays true until SetupFriends finishes or finds no friends.
+        // This stays true until SetupFriends finishes, finds no friends or a leaderboard request
+        // fails.
         settingUpFriends = true;
 
         // Only Facebook friends are requested. The friend data later reads FacebookInfo for names
@@ -281,6 +282,8 @@ public class PlayFabDataStore : MonoBehaviour
         }, result => {
             Debug.LogError("User LEVEL stats couldn't be retrieved");
             PlayFabErrorHandler.HandlePlayFabError(result);
+            settingUpFriends = false;
+            LoginRegPanel.current.LoginDone();
         });
 
         GetFriendLeaderboardRequest scoreRequest = new GetFriendLeaderboardRequest()
@@ -302,6 +305,8 @@ public class PlayFabDataStore : MonoBehaviour
           }, result => {
               Debug.LogError("User SCORE stats couldn't be retrieved");
               PlayFabErrorHandler.HandlePlayFabError(result);
+              settingUpFriends = false;
+              LoginRegPanel.current.LoginDone();
           });
     }
 

@@ -244,7 +244,7 @@ public class Player : Spaceship {
 				}
 				else if(other.GetComponent<Bullet>().disableOnHit)
 				{
-					other.gameObject.SetActive(false);
+					ObjectPool.current.PoolObject(other.gameObject);
 				}
 				
 				

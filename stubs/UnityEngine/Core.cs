@@ -84,8 +84,10 @@ namespace UnityEngine
             if (active == value) return;
             List<GameObject> tree = Engine.Tree(this).Where(g => g.InHierarchy).ToList();
             active = value;
-            if (value) Engine.Activate(this);
-            else foreach (GameObject g in tree) Engine.Deactivate(g);
+            if (value) { Engine.Activate(this); return; }
+            Engine.deactivating.Add(this);
+            try { foreach (GameObject g in tree) Engine.Deactivate(g); }
+            finally { Engine.deactivating.Remove(this); }
         }
 
         public T GetComponent<T>() { Check(); return (T)(object)components.FirstOrDefault(c => c is T); }
@@ -225,6 +227,11 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays = true)
         {
             Check();
+            if (Deactivating(this) || Deactivating(p))
+            {
+                Debug.LogError("Cannot change GameObject hierarchy while activating or deactivating the parent.");
+                return;
+            }
             Vector3 pos = position, scale = LossyScale;
             Quaternion rot = rotation;
             parentT?.children.Remove(this);
@@ -234,6 +241,12 @@ namespace UnityEngine
             localScl = p == null ? scale : Divide(scale, p.LossyScale);
             position = pos;
             rotation = rot;
+        }
+
+        static bool Deactivating(Transform t)
+        {
+            for (; t != null; t = t.parentT) if (Engine.deactivating.Contains(t.owner)) return true;
+            return false;
         }
 
         public int childCount { get { Check(); return children.Count; } }

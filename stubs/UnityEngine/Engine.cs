@@ -18,6 +18,8 @@ namespace UnityEngine
         internal static readonly List<Component> Components = new List<Component>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        // The objects whose SetActive(false) is running: their hierarchy can't change meanwhile.
+        internal static readonly List<GameObject> deactivating = new List<GameObject>();
         static readonly List<(Object obj, float due)> destroys = new List<(Object, float)>();
         static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();

@@ -113,5 +113,14 @@ public class MenuTests
 		Assert.Equal(Scenes.Map, Play.Scene);
 		Play.Do("wait 0.1");
 		Assert.Equal(Scenes.MainMenu, Play.Scene);
+
+		// A level with a single waypoint: the walk is over where it starts.
+		Play.Start();
+		Play.Do("click New Game");
+		Transform level = GameObject.Find("Level 1").transform;
+		level.Find("Waypoint 1").tag = level.Find("Waypoint 2").tag = "Untagged";
+		Play.Do("wait 0.1");
+		Assert.True(Play.Shown("Start"));
+		Assert.DoesNotContain("ArgumentOutOfRange", Play.Log.ToString());
 	}
 }

@@ -75,6 +75,26 @@ public class PlayTests
 	}
 
 	[Fact]
+	public void PooledEnemyComesBackAlive()
+	{
+		Play.Start();
+		Play.NewGame();
+		GameObject prefab = Resources.FindObjectsOfTypeAll(typeof(Enemy)).Cast<Enemy>().First(e => e.name == "Chocolate Cube" && !e.gameObject.activeInHierarchy).gameObject;
+		Enemy hugger = Play.Spawn(prefab, 2, 3).GetComponent<Enemy>();
+		while(hugger.movementType != Enemy.MovementType.HUG) Play.Do("wait 0.1");
+		hugger.GetHit(100);
+		Assert.Same(hugger, Play.Spawn(prefab, 2, 3).GetComponent<Enemy>());
+		Play.Do("wait 0.5");
+		Assert.Equal(new Vector3(2, 3, 0), hugger.transform.position);
+		Assert.True(hugger.GetComponent<EnemyMovement>().enabled);
+
+		EnemiesInPositionsController positions = EnemiesInPositionsController.current;
+		positions.RegisterEnemyToPosition(positions.enemiesInPositions[0].position, hugger);
+		positions.CleanDeadEnemiesFromPositions();
+		Assert.Same(hugger, positions.enemiesInPositions[0].enemy);
+	}
+
+	[Fact]
 	public void EnemyWaypointStays()
 	{
 		Play.Start();

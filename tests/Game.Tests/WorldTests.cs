@@ -195,6 +195,7 @@ public class WorldTests
 		Assert.False(Play.Shown("Crate Spot"));
 		Transform crate = GameObject.Find("Crate(Clone)").transform;
 		Assert.Equal(("Props", new Vector3(2, 0, 0)), (crate.parent.name, crate.position));
+		Assert.NotNull(Play.Find<PrefabInstance>("Crate Stack").prefab);
 
 		Assert.Equal(("-5,-3", "0,0", "4.5,2.5"), (WaypointsManager.waypoints[0, 0].name, WaypointsManager.waypoints[10, 6].name, WaypointsManager.waypoints[19, 11].name));
 
