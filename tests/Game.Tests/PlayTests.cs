@@ -81,7 +81,8 @@ public class PlayTests
 		Play.NewGame();
 		GameObject prefab = Resources.FindObjectsOfTypeAll(typeof(Enemy)).Cast<Enemy>().First(e => e.name == "Chocolate Cube" && !e.gameObject.activeInHierarchy).gameObject;
 		Enemy hugger = Play.Spawn(prefab, 2, 3).GetComponent<Enemy>();
-		while(hugger.movementType != Enemy.MovementType.HUG) Play.Do("wait 0.1");
+		for(int i = 0; i < 100 && hugger.movementType != Enemy.MovementType.HUG; i++) Play.Do("wait 0.1");
+		Assert.Equal(Enemy.MovementType.HUG, hugger.movementType);
 		hugger.GetHit(100);
 		Assert.Same(hugger, Play.Spawn(prefab, 2, 3).GetComponent<Enemy>());
 		Play.Do("wait 0.5");
