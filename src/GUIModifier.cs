@@ -19,13 +19,13 @@ public class GUIModifier : MonoBehaviour
 
 	private void StartCheckingForCollision ()
 	{
-		Vector2 a = new Vector2 (transform.position.x + bc.size.x / 2f, transform.position.y + bc.size.y / 2f);
-		Vector2 b = new Vector2 (transform.position.x - bc.size.x / 2f, transform.position.y - bc.size.y / 2f);
-		Collider2D[] array = Physics2D.OverlapAreaAll (a, b);
-		for (int i = 0; i < array.Length; i++)
+		Vector2 topRight = new Vector2 (transform.position.x + bc.size.x / 2f, transform.position.y + bc.size.y / 2f);
+		Vector2 bottomLeft = new Vector2 (transform.position.x - bc.size.x / 2f, transform.position.y - bc.size.y / 2f);
+		Collider2D[] overlapping = Physics2D.OverlapAreaAll (topRight, bottomLeft);
+		for (int i = 0; i < overlapping.Length; i++)
 		{
-			string text = LayerMask.LayerToName (array [i].gameObject.layer);
-			if (text != "Engine")
+			string layerName = LayerMask.LayerToName (overlapping [i].gameObject.layer);
+			if (layerName != "Engine")
 			{
 				canvasGroup.alpha = 0.3f;
 				return;
