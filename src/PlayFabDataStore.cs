@@ -166,12 +166,12 @@ public class PlayFabDataStore : MonoBehaviour
 
         var request = new UpdateUserDataRequest { Data = data , Permission = permission };
 
-        PlayFabClientAPI.UpdateUserData(request, UpdateUserData => {
+        PlayFabClientAPI.UpdateUserData(request, result => {
             Debug.Log("User account info updated");
 
-        }, UpdateUserData => {
+        }, error => {
             Debug.LogError("User account info couldn't be updated");
-            PlayFabErrorHandler.HandlePlayFabError(UpdateUserData);
+            PlayFabErrorHandler.HandlePlayFabError(error);
         });
     }
 
@@ -182,12 +182,12 @@ public class PlayFabDataStore : MonoBehaviour
 
         var request = new UpdateUserStatisticsRequest { UserStatistics = stat};
 
-        PlayFabClientAPI.UpdateUserStatistics(request, UpdateUserData => {
+        PlayFabClientAPI.UpdateUserStatistics(request, result => {
             Debug.Log("User account stats updated");
 
-        }, UpdateUserData => {
+        }, error => {
             Debug.LogError("User account stats couldn't be updated");
-            PlayFabErrorHandler.HandlePlayFabError(UpdateUserData);
+            PlayFabErrorHandler.HandlePlayFabError(error);
         });
     }
 
@@ -200,16 +200,13 @@ public class PlayFabDataStore : MonoBehaviour
             Debug.LogWarning("Can't interact with cloud, user in not logged in");
             return;
         }
-        
-        Dictionary<string, UserDataRecord> data = new Dictionary<string, UserDataRecord>();
 
-        PlayFabClientAPI.GetUserData(request, UpdateUserData => {
+        PlayFabClientAPI.GetUserData(request, result => {
             Debug.Log("Info retrieved from user account");
-            data = UpdateUserData.Data;
-            callback(data);
-        }, UpdateUserData => {
+            callback(result.Data);
+        }, error => {
             Debug.LogError("Info couldn't be added to user account");
-            PlayFabErrorHandler.HandlePlayFabError(UpdateUserData);
+            PlayFabErrorHandler.HandlePlayFabError(error);
             callback(null);
         });
     }
@@ -279,9 +276,9 @@ public class PlayFabDataStore : MonoBehaviour
                 AddFriendInfo(friendsInfo, highestLevels, highScores);
             }
 
-        }, result => {
+        }, error => {
             Debug.LogError("User LEVEL stats couldn't be retrieved");
-            PlayFabErrorHandler.HandlePlayFabError(result);
+            PlayFabErrorHandler.HandlePlayFabError(error);
             settingUpFriends = false;
             LoginRegPanel.current.LoginDone();
         });
@@ -302,9 +299,9 @@ public class PlayFabDataStore : MonoBehaviour
             {
                 AddFriendInfo(friendsInfo, highestLevels, highScores);
             }
-          }, result => {
+          }, error => {
               Debug.LogError("User SCORE stats couldn't be retrieved");
-              PlayFabErrorHandler.HandlePlayFabError(result);
+              PlayFabErrorHandler.HandlePlayFabError(error);
               settingUpFriends = false;
               LoginRegPanel.current.LoginDone();
           });
