@@ -91,7 +91,7 @@ public class MegaBoss : Boss
 		List<TempSpawnBullet> tempSpawnBullets = new List<TempSpawnBullet>();
 
 		//Gets a list of the empty postions in the enemies in positions list
-		List<Transform> takenEnemyPositions = EnemiesInPositionsController.current.GetEmptyPositions();
+		List<Transform> emptyEnemyPositions = EnemiesInPositionsController.current.GetEmptyPositions();
 
 		for(int i = 0; i < shotsToMake; ++i)
 		{	
@@ -101,17 +101,17 @@ public class MegaBoss : Boss
 
 			// Stops early once every empty position has a target, so a volley can hold fewer shots
 			// than shotsToMake.
-			if(takenEnemyPositions.Count <= 0)
+			if(emptyEnemyPositions.Count <= 0)
 			{
 				break;
 			}
 
-			int targetPosIndex = Random.Range(0, takenEnemyPositions.Count);
+			int targetPosIndex = Random.Range(0, emptyEnemyPositions.Count);
 
 			//We are removing the target pos so it is marked as not free anymore.
-			Transform targetPos = takenEnemyPositions[targetPosIndex];
+			Transform targetPos = emptyEnemyPositions[targetPosIndex];
 			// Removing the position ensures no two shots in one volley target the same spot.
-			takenEnemyPositions.RemoveAt(targetPosIndex);
+			emptyEnemyPositions.RemoveAt(targetPosIndex);
 
 			TempSpawnBullet tsb = new TempSpawnBullet()
 			{
