@@ -7,7 +7,7 @@ public class BossHealthbar : MonoBehaviour
 	public Slider healthbar;
 	public Text healthbarText;
 
-	Boss currentMiniboss;
+	Boss currentBoss;
 	void Start () 
 	{
 		current = this;
@@ -17,15 +17,15 @@ public class BossHealthbar : MonoBehaviour
 	
 	void Update () 
 	{
-		healthbar.value = currentMiniboss.hp;
+		healthbar.value = currentBoss.hp;
 		// Percent is rounded up: 1 hp out of 150 reads 1%, so 0% shows only at zero hp.
-		float prec = (float)currentMiniboss.hp / (float)currentMiniboss.maxHp * 100;
-		healthbarText.text = currentMiniboss.bossName + ": " + Mathf.Ceil(prec).ToString("F0") + "%";
+		float percent = (float)currentBoss.hp / currentBoss.maxHp * 100;
+		healthbarText.text = currentBoss.bossName + ": " + Mathf.Ceil(percent).ToString("F0") + "%";
 	}
 
 	public void TurnOn(Boss b)
 	{
-		currentMiniboss = b;
+		currentBoss = b;
 		healthbar.maxValue = b.hp;
 		gameObject.SetActive(true);
 	}
