@@ -58,7 +58,7 @@ public class Background3D : MonoBehaviour
 				if(theDice < weightCount)
 				{
 					int tileIndex = Random.Range(0, backgroundTiles[j].tilePrefabs.Length);
-					GameObject instance = Instantiate(backgroundTiles[j].tilePrefabs[tileIndex], tiles[i].position, Quaternion.identity) as GameObject;
+					GameObject instance = Instantiate(backgroundTiles[j].tilePrefabs[tileIndex], tiles[i].position, Quaternion.identity);
 					instance.transform.SetParent(transform);
 					placedTiles.Add(instance);
 					break;

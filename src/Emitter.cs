@@ -22,7 +22,7 @@ public class Emitter : MonoBehaviour
         {
             // Replaces each prefab reference with its own inactive child instance, so later code
             // only touches the instances.
-            waves[i] = (GameObject) Instantiate(waves[i], transform.position, Quaternion.identity);
+            waves[i] = Instantiate(waves[i], transform.position, Quaternion.identity);
             waves[i].transform.parent = transform;
             waves[i].SetActive(false);
             waveScripts[i] = waves[i].GetComponent<WaveScript>();

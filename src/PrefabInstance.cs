@@ -24,7 +24,7 @@ public class PrefabInstance : MonoBehaviour {
 		// Disabled first so a second Bake call on the same instance returns early.
 		pi.enabled = false;
 		// create gameobject of the prefab
-		GameObject go = Instantiate (pi.prefab, transform.position, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate (pi.prefab, transform.position, Quaternion.identity);
 
 
 		// save scale

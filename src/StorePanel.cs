@@ -26,7 +26,7 @@ public class StorePanel : MonoBehaviour
 				continue;
 			}
 
-			GameObject storeItem = Instantiate (StoreItemPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject storeItem = Instantiate (StoreItemPrefab, Vector3.zero, Quaternion.identity);
 			if (storeItem == null) {
 				continue;
 			}
