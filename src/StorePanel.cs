@@ -31,12 +31,12 @@ public class StorePanel : MonoBehaviour
 				continue;
 			}
 
-			Item puggItem = storeItem.GetComponent<Item> ();
-			puggItem.StoreItem = item;
-			puggItem.ItemDisplay.text = catalogItem.DisplayName;
-			puggItem.ItemDesc.text = catalogItem.Description;
+			Item itemView = storeItem.GetComponent<Item> ();
+			itemView.StoreItem = item;
+			itemView.ItemDisplay.text = catalogItem.DisplayName;
+			itemView.ItemDesc.text = catalogItem.Description;
 			// Every store item must carry a "GO" price; otherwise the dictionary indexer throws.
-			puggItem.BuyButton.GetComponentInChildren<Text> ().text = string.Format ("Buy for {0} Gold", item.VirtualCurrencyPrices ["GO"]);
+			itemView.BuyButton.GetComponentInChildren<Text> ().text = string.Format ("Buy for {0} Gold", item.VirtualCurrencyPrices ["GO"]);
 			storeItem.transform.SetParent (this.StoreItemContainer.transform);
 			// Resets the scale after reparenting, which kept the world scale.
 			storeItem.transform.localScale = Vector3.one;
