@@ -461,9 +461,6 @@ public class Player : Spaceship {
 			// Only enemies of the current wave are hit; those already dead are skipped.
 			WaveScript currWaveScript = Emitter.current.waves[currWave].GetComponent<WaveScript>();
 			
-			List<Enemy> list = new List<Enemy>();
-			
-			
 			foreach(Enemy enemy in currWaveScript.enemySugars)
 			{
 				
