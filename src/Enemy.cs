@@ -186,7 +186,7 @@ public class Enemy : Spaceship
     /// </summary>
     void Die()
     {
-        Manager.current.AddPoint((point), Manager.PointsMakers.Kill);
+        Manager.current.AddPoint(point, Manager.PointsMakers.Kill);
 
         GameObject drop = PickupsManager.current.GetDrop(isBoss);
 
