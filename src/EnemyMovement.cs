@@ -82,7 +82,7 @@ public class  EnemyMovement : MonoBehaviour
         }
     }
 
-    private void StepTowardsNextWaypoint(Vector2 dest, Vector2 prevDest)
+    private void StepTowardsNextWaypoint(Vector2 dest, Vector2 currentPos)
     {
        
         float movementSpeed=0;
