@@ -21,7 +21,7 @@ public class Background3DLayout : MonoBehaviour
 			{
 				// Reset snaps x to zero and z to backgroundsZPos, then re-rotates so the loop
 				// looks different.
-				b.transform.position = new Vector3 (-0, yStart, backgroundsZPos);
+				b.transform.position = new Vector3 (0, yStart, backgroundsZPos);
 
 				b.RedrawBackgroundPlate();
 			}
